@@ -312,7 +312,7 @@ public class EnemyAI : MonoBehaviour
 
     public void ShouldStartLevel()
     {
-        shoudStart = true;
+        shouldStart = true;
         player = GameObject.FindGameObjectWithTag("Player");
     }
 
