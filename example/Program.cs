@@ -35,6 +35,10 @@ public static class Program
                 {
                     Console.WriteLine("malformed line: " + line);
                 }
+                catch (Exception error)
+                {
+                    Console.WriteLine("the game threw " + error.GetType().Name + ": " + error.Message);
+                }
             }
         }
     }

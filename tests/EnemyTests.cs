@@ -77,7 +77,7 @@ public class EnemyTests : SceneTest
         enemy.ActiveEnemy();
         Scenes.Wait(0.1f);
         Assert.True(Get<Animator>("Enemy1").GetBool("run"));
-        Assert.Equal(Vector3.zero, Get<NavMeshAgent>("Enemy1").destination);
+        Assert.Equal(Scenes.Find("Player").transform.position, Get<NavMeshAgent>("Enemy1").destination);
     }
 
     [Fact]
