@@ -45,6 +45,7 @@ public static class Program
 
     static string Run(string[] words)
     {
+        GameObject named = words.Length > 1 ? Scenes.Find(words[1]) : null;
         switch (words[0])
         {
             case "scene" when sceneNames.Contains(words[1]):
@@ -60,16 +61,16 @@ public static class Program
             case "key":
                 Engine.Press(Enum.Parse<KeyCode>(words[1]));
                 return words[1] + " held for the next frame";
-            case "move" when Scenes.Find(words[1]) != null:
-                Scenes.Find(words[1]).transform.position = new Vector3(Number(words[2]), Number(words[3]), Number(words[4]));
-                return words[1] + " at " + Scenes.Find(words[1]).transform.position;
+            case "move" when named != null:
+                named.transform.position = new Vector3(Number(words[2]), Number(words[3]), Number(words[4]));
+                return words[1] + " at " + named.transform.position;
             case "ads":
                 Advertisement.hasAd = Chartboost.hasAd = MobileAds.hasAd = words[1] == "on";
                 return "ads " + (MobileAds.hasAd ? "on" : "off");
             case "show" when words.Length == 1:
                 return Screen();
-            case "show" when Scenes.Find(words[1]) != null:
-                return Describe(Scenes.Find(words[1]));
+            case "show" when named != null:
+                return Describe(named);
             case "move":
             case "show":
                 return "no object " + words[1];

@@ -26,7 +26,8 @@ public static class Scenes
 
     public static void Wait(float seconds)
     {
-        for (int i = 0; i < Math.Round(seconds / FrameLength); i++)
+        double frames = Math.Round(seconds / FrameLength);
+        for (int i = 0; i < frames; i++)
         {
             Engine.Frame(FrameLength);
         }
