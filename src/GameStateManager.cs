@@ -39,6 +39,7 @@ public class GameStateManager : MonoBehaviour
     public GameObject pauseButton;
     public GameObject rewardVideoBtn;
     private bool useTimeLimit = false;
+    private bool levelUsesTime = false;
     public GameObject timeBar;
     public Text timeText;
     public float seconds = 59f;
@@ -128,14 +129,15 @@ public class GameStateManager : MonoBehaviour
 
     /// <summary>
     /// Cut-scene variant: the timer stays off here whatever getUseTime says, and OkButton starts
-    /// it. If skipping is allowed the buttons appear after time seconds; otherwise
-    /// CutSceneCompleted shows them.
+    /// it when getUseTime is set. If skipping is allowed the buttons appear after time seconds;
+    /// otherwise CutSceneCompleted shows them.
     /// </summary>
     public void SetLevelObjectiveForCutScene(int getLevelCash, bool getUseTime, float getSeconds,float getMinutes, string getLevelObj,bool canSkipCutScene, int time)
     {
         gameObjectiveScreen.SetActive(true);
         gameObjectivePanelWithCutScene.SetActive(true);
         useTimeLimit = false;
+        levelUsesTime = getUseTime;
         levelCash = getLevelCash;
         seconds = getSeconds;
         minutes = getMinutes;
@@ -154,6 +156,7 @@ public class GameStateManager : MonoBehaviour
         // Unlike the cut-scene variant, the countdown starts while the objective text is still
         // showing.
         useTimeLimit = getUseTime;
+        levelUsesTime = getUseTime;
         levelCash = getLevelCash;
         seconds = getSeconds;
         minutes = getMinutes;
@@ -334,9 +337,9 @@ public class GameStateManager : MonoBehaviour
 
     public void OkButton()
     {
-        // Set before the check, so after the cut-scene objective the time bar always shows and the
-        // countdown always runs.
-        useTimeLimit = true;
+        // Set before the check, so after the cut-scene objective the time bar shows and the
+        // countdown runs when the level uses time.
+        useTimeLimit = levelUsesTime;
         if (useTimeLimit == true)
         {
             timeBar.SetActive(true);

@@ -55,12 +55,17 @@ public class LevelTests : SceneTest
     [Fact]
     public void OkBeginsPlayAndStartsTheEnemies()
     {
-        OpenLevel().OkButton();
+        GameStateManager game = OpenLevel();
+        game.OkButton();
         Assert.False(Active("gameObjectiveScreen"));
         Assert.True(Get<Canvas>("controlsCanvas").enabled);
         Assert.True(Active("pauseButton") && Active("rewardVideoBtn") && Active("timeBar") && Active("cutScene2"));
         Assert.True(EnemyManager.instance.gameStarted);
         Assert.True(Get<EnemyAI>("Enemy2").shouldStart && Get<Animator>("Enemy2").GetBool("idle"));
+        game.SetLevelObjectiveForCutScene(60, false, 2, 0, "Watch.", true, 1);
+        game.OkButton();
+        Scenes.Wait(3);
+        Assert.False(Active("timeBar") || Active("levelFailScreen"));
     }
 
     [Fact]
