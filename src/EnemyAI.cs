@@ -166,7 +166,7 @@ public class EnemyAI : MonoBehaviour
                 anim.SetBool("run", false);
                 anim.SetBool("walk", false);
                 // Keeps its own height so it turns only around the vertical axis.
-                transform.LookAt(new Vector3(player.transform.position.x, transform.transform.position.y, player.transform.position.z));
+                transform.LookAt(new Vector3(player.transform.position.x, transform.position.y, player.transform.position.z));
                 // shootingTime drops every live frame, so "shoot" is raised once per fireRate
                 // seconds. The bullet itself comes from ShootFire, not from here.
                 if (shootingTime <= 0)
@@ -184,7 +184,7 @@ public class EnemyAI : MonoBehaviour
                 }
             }
             
-            // Runs once: iamDead stops later frames and DisalbeComponents turns this script off,
+            // Runs once: iamDead stops later frames and DisableComponents turns this script off,
             // so EnemyDead counts each enemy once. The 4 second delay lets the death animation
             // play before the object is deactivated.
             if(isDead)
@@ -195,16 +195,16 @@ public class EnemyAI : MonoBehaviour
                 canShoot = false;
                 healthRoot.SetActive(false);
                 anim.SetTrigger("death");
-                DisalbeComponents();
+                DisableComponents();
                 EnemyManager.instance.EnemyDead();
-                Invoke("EnemeyActivated", 4f);
+                Invoke("DeactivateEnemy", 4f);
             }
             shootingTime -= Time.deltaTime;
             healthRoot.transform.LookAt(player.transform);
         }        
     }
 
-    void EnemeyActivated()
+    void DeactivateEnemy()
     {
         gameObject.SetActive(false);
     }
@@ -218,9 +218,9 @@ public class EnemyAI : MonoBehaviour
         Quaternion targetRotation = Quaternion.LookRotation(direction);
         bulletSpawner.transform.rotation = targetRotation;
         // Spawned with the prefab's rotation; only the force uses the aimed spawner direction.
-        Rigidbody rocket = Instantiate(bullet, bulletSpawner.transform.position, bullet.transform.rotation);
-        rocket.GetComponent<Bullet>().SetWhoFires(transform);
-        rocket.AddForce(bulletSpawner.transform.forward * bulletspeed, ForceMode.Impulse);
+        Rigidbody firedBullet = Instantiate(bullet, bulletSpawner.transform.position, bullet.transform.rotation);
+        firedBullet.GetComponent<Bullet>().SetWhoFires(transform);
+        firedBullet.AddForce(bulletSpawner.transform.forward * bulletspeed, ForceMode.Impulse);
     }
 
     public void EnableSParticle()
@@ -255,7 +255,7 @@ public class EnemyAI : MonoBehaviour
         }
     }
 
-    void DisalbeComponents()
+    void DisableComponents()
     {
         GetComponent<EnemyAI>().enabled = false;
         GetComponent<NavMeshAgent>().enabled = false;
@@ -344,10 +344,10 @@ public class EnemyAI : MonoBehaviour
         canShoot = false;
 
         // Sets idle after 0.25 seconds instead of in the same frame.
-        Invoke("Method", 0.25f);
+        Invoke("SetIdle", 0.25f);
     }
 
-    void Method()
+    void SetIdle()
     {
         anim.SetBool("idle", true);
     }
