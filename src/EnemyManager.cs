@@ -15,7 +15,7 @@ public class EnemyManager : MonoBehaviour
     public bool gameStarted = false;
     public GameObject[] enemies;
     int enemyCounter;
-    bool check;
+    bool levelEnded;
     private void Awake()
     {
         instance = this;
@@ -33,10 +33,10 @@ public class EnemyManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(enemyCounter >= enemies.Length && check == false)
+        if(enemyCounter >= enemies.Length && levelEnded == false)
         {
-            // check makes Endinglevel run only once.
-            check = true;
+            // levelEnded makes Endinglevel run only once.
+            levelEnded = true;
             LevelManager.instance.Endinglevel();
         }
     }
