@@ -96,7 +96,7 @@ public class GameStateManager : MonoBehaviour
 
     [Header("Loading")]
     [Space(2)]
-    AsyncOperation ao;
+    AsyncOperation loadOperation;
     public GameObject loading;
     public Image loadingRadial;
     public Text loadingText;
@@ -188,7 +188,7 @@ public class GameStateManager : MonoBehaviour
             if (AdsManager.instance.gameplayNativeReward)
             {
                 AdsManager.instance.gameplayNativeReward = false;
-                GoogleReawardPlayerNative();
+                GoogleRewardPlayerNative();
             }
 
 
@@ -271,10 +271,10 @@ public class GameStateManager : MonoBehaviour
 
         // Adds 2 × levelCash on top of the levelCash already paid by LevelCompleted; with
         // levelCash 50 this adds another 100.
-        int temp = levelCash * 2;
+        int doubledCash = levelCash * 2;
 
-        PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + temp);
-        currentEarnedCash.text = "Cash earned : " + temp.ToString();
+        PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + doubledCash);
+        currentEarnedCash.text = "Cash earned : " + doubledCash.ToString();
 
 
     }
@@ -285,10 +285,10 @@ public class GameStateManager : MonoBehaviour
         doubleReward.SetActive(false);
         yesDoubleReward.SetActive(true);
 
-        int tempOriginal = levelCash * 2;
+        int doubledCash = levelCash * 2;
 
-        PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + tempOriginal);
-        currentEarnedCash.text = "Cash earned : " + tempOriginal.ToString();
+        PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + doubledCash);
+        currentEarnedCash.text = "Cash earned : " + doubledCash.ToString();
     }
     /// <summary>
     /// Skipping counts as a win: it closes the other screens and in-app panels, then pays levelCash
@@ -625,7 +625,7 @@ public class GameStateManager : MonoBehaviour
         yesGameplayAd.SetActive(true);
     }
 
-    void GoogleReawardPlayerNative()
+    void GoogleRewardPlayerNative()
     {
         PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + 100);
         inappScreen.SetActive(true);
@@ -783,28 +783,28 @@ public class GameStateManager : MonoBehaviour
             seconds -= Time.deltaTime;
 
 
-            string Min;
-            string Sec;
+            string minutesText;
+            string secondsText;
             if (minutes < 10)
             {
-                Min = "0" + minutes.ToString();
+                minutesText = "0" + minutes.ToString();
             }
             else
             {
-                Min = minutes.ToString();
+                minutesText = minutes.ToString();
             }
             // Seconds are floored for display, so 9.7 shows as "09".
             if (seconds < 10)
             {
-                Sec = "0" + Mathf.FloorToInt(seconds).ToString();
+                secondsText = "0" + Mathf.FloorToInt(seconds).ToString();
 
             }
             else
             {
-                Sec = Mathf.FloorToInt(seconds).ToString();
+                secondsText = Mathf.FloorToInt(seconds).ToString();
 
             }
-            timeText.text = Min + ":" + Sec;
+            timeText.text = minutesText + ":" + secondsText;
         }
 
         if (minutes <= 0 && seconds <= 10 && alarmCheck == false)
@@ -844,40 +844,40 @@ public class GameStateManager : MonoBehaviour
     /// Shows load progress each frame. Unity reports progress only up to 0.9 before activation, so
     /// 0.9 is shown as 100%.
     /// </summary>
-    IEnumerator LoadTheLevel(int a)
+    IEnumerator LoadTheLevel(int sceneIndex)
     {
 
-        ao = SceneManager.LoadSceneAsync(a);
+        loadOperation = SceneManager.LoadSceneAsync(sceneIndex);
 
-        while (!ao.isDone)
+        while (!loadOperation.isDone)
         {
-            loadingRadial.fillAmount = ao.progress;
-            loadingText.text = (int)(ao.progress / 1 * 100) + "%";
+            loadingRadial.fillAmount = loadOperation.progress;
+            loadingText.text = (int)(loadOperation.progress * 100) + "%";
 
-            if (ao.progress == 0.9f)
+            if (loadOperation.progress == 0.9f)
             {
                 loadingRadial.fillAmount = 1f;
-                loadingText.text = 100 + "%";
-                ao.allowSceneActivation = true;
+                loadingText.text = "100%";
+                loadOperation.allowSceneActivation = true;
             }
             yield return null;
         }
     }
 
-    IEnumerator LoadTheLevel(string a)
+    IEnumerator LoadTheLevel(string sceneName)
     {
 
-        ao = SceneManager.LoadSceneAsync(a);
+        loadOperation = SceneManager.LoadSceneAsync(sceneName);
 
-        while (!ao.isDone)
+        while (!loadOperation.isDone)
         {
 
-            loadingText.text = (int)(ao.progress / 1 * 100) + "%";
+            loadingText.text = (int)(loadOperation.progress * 100) + "%";
 
-            if (ao.progress == 0.9f)
+            if (loadOperation.progress == 0.9f)
             {
-                loadingText.text = 100 + "%";
-                ao.allowSceneActivation = true;
+                loadingText.text = "100%";
+                loadOperation.allowSceneActivation = true;
             }
             yield return null;
         }
