@@ -28,7 +28,6 @@ public class CarSelect : MonoBehaviour {
     [Space(2)]
     public GameObject inappScreen;
     public GameObject yesRewardedVideo, noRewardedVideo;
-    GameObject tempG;
 
     // Use this for initialization
     void Start()
